@@ -161,6 +161,6 @@ public static class Commands
 
 	private static string Number(float value)
 	{
-		return value.ToString("0.###", CultureInfo.InvariantCulture);
+		return (value + 0.0f).ToString("0.###", CultureInfo.InvariantCulture);
 	}
 }
