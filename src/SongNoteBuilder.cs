@@ -621,6 +621,11 @@ public class SongNoteBuilder : MonoBehaviour
 						secondMidi = this.songNoteList[i][j].midi;
 						secondIndex = j;
 					}
+					else
+					{
+						// Lower than both of the top two, so it loses its right-hand flag.
+						removeList.Add(j);
+					}
 				}
 			}
 
