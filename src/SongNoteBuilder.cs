@@ -1182,8 +1182,9 @@ public class SongNoteBuilder : MonoBehaviour
 		if (gamePlayMode == GamePlayMode.PLAY_MODE_REAL_TIME ||
 			gamePlayMode == GamePlayMode.PLAY_MODE_AUTO)
 		{
-			// Real-time and auto modes always run the timer, even if a tap mode had paused it.
-			this.startTimer();
+			// Real-time and auto modes always run the song's timer, even if a tap mode had paused it.
+			if (this.songNoteList.Count > 0)
+				this.startTimer();
 		}
 	}
 
