@@ -46,7 +46,15 @@ public sealed class Game : IDisposable
 
 	public static GameObject Find(string path) => GameObject.Find(path);
 
-	public static T Get<T>(string path) => GameObject.Find(path).GetComponent<T>();
+	/// <summary>An object by its full path from its root, active or not.</summary>
+	public static GameObject At(string path)
+	{
+		string[] parts = path.Split('/', 2);
+		return PlayerLoop.Roots.Find(root => root.name == parts[0]).transform.Find(parts[1]).gameObject;
+	}
+
+	/// <summary>A component of the active object at that path (or its end), or of the object at that full path.</summary>
+	public static T Get<T>(string path) => (GameObject.Find(path) ?? At(path)).GetComponent<T>();
 
 	public static bool Active(string path) => GameObject.Find(path) != null;
 
