@@ -65,6 +65,15 @@ public sealed class Game : IDisposable
 
 	public void Dispose() => Console.SetOut(console);
 
+	/// <summary>Writes a 16-bit mono WAV file at 44100 Hz whose samples rise from 0 by 1/65536 each.</summary>
+	public static void WriteWav(string path, double seconds)
+	{
+		Directory.CreateDirectory(Path.GetDirectoryName(path));
+		using var writer = new NAudio.Wave.WaveFileWriter(path, new NAudio.Wave.WaveFormat(44100, 16, 1));
+		float[] samples = Enumerable.Range(0, (int)(seconds * 44100)).Select(i => (i % 32768) / 32768f).ToArray();
+		writer.WriteSamples(samples, 0, samples.Length);
+	}
+
 	/// <summary>Writes a MIDI file at 480 ticks a quarter note: tempo changes (tick, bpm), then notes
 	/// (tick, channel, note, length in ticks), each channel on its own track.</summary>
 	public static void WriteMidi(string path, (long tick, int bpm)[] tempos, params (long tick, int channel, int note, int length)[] notes)
