@@ -61,7 +61,7 @@ public sealed class Game : IDisposable
 	/// <summary>The number of markers on a bar's circle (child 1) or sub-rect (child 2).</summary>
 	public static int Markers(string note, int child = 1) => Find("Content/" + note).transform.GetChild(child).childCount;
 
-	public static AudioSource Source(string note, int index) => Find("Content/" + note).GetComponents<AudioSource>()[index];
+	public static AudioSource Source(string note, int index) => Find(note.Contains("/") ? note : "Content/" + note).GetComponents<AudioSource>()[index];
 
 	public void Dispose() => Console.SetOut(console);
 
