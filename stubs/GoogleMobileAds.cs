@@ -38,7 +38,8 @@ namespace GoogleMobileAds.Api
 		public string Message { get; set; }
 	}
 
-	/// <summary>The events that both kinds of ad raise.</summary>
+	/// <summary>The events that both kinds of ad raise. With no ad network, only OnAdLoaded is ever raised.</summary>
+#pragma warning disable CS0067
 	public abstract class Ad
 	{
 		public event EventHandler<EventArgs> OnAdLoaded;
@@ -46,6 +47,7 @@ namespace GoogleMobileAds.Api
 		public event EventHandler<EventArgs> OnAdOpening;
 		public event EventHandler<EventArgs> OnAdClosed;
 		public event EventHandler<EventArgs> OnAdLeavingApplication;
+#pragma warning restore CS0067
 
 		protected bool loaded;
 

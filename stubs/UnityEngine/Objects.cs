@@ -51,16 +51,19 @@ namespace UnityEngine
 		internal readonly List<Component> components = new List<Component>();
 		private bool active = true;
 
-		public GameObject(string name)
+		public GameObject(string name) : this(name, true)
 		{
-			this.name = name;
-			AddComponent<RectTransform>();
-			PlayerLoop.Roots.Add(this);
 		}
 
-		private GameObject(string name, bool unused)
+		/// <summary>Outside the scene and with no components, for a copy.</summary>
+		private GameObject(string name, bool inScene)
 		{
 			this.name = name;
+			if (inScene)
+			{
+				AddComponent<RectTransform>();
+				PlayerLoop.Roots.Add(this);
+			}
 		}
 
 		public Transform transform { get { return (Transform)components[0]; } }
