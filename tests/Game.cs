@@ -23,6 +23,7 @@ public sealed class Game : IDisposable
 		Console.SetOut(output);
 		Scene.Build();
 		PlayerLoop.Step();
+		Assert.DoesNotContain("Exception", Output);
 	}
 
 	/// <summary>All that the game printed so far.</summary>

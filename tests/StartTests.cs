@@ -15,6 +15,7 @@ public class StartTests
 		Assert.True(Game.Active("UICanvas/ButtonPlay") && Game.Active("UICanvas/ButtonRecord") && Game.Active("UICanvas/TogglePlayMode"));
 		Assert.True(Game.Get<Toggle>("ToggleMenu").isOn && Game.Active("PanelTrain"));
 		Transform songs = Game.Find("SongScrollView/Viewport/Content").transform;
+		Assert.Equal(0, Game.At("WorldCanvas/SongScrollView/Viewport/Content").transform.childCount);
 		Assert.Equal(SongList.SongNames, Enumerable.Range(0, songs.childCount).Select(i => songs.GetChild(i).GetChild(0).GetComponent<Text>().text));
 
 		Transform bars = Game.Find("MarimbaScrollView/Viewport/Content").transform;
