@@ -94,7 +94,7 @@ public static class Commands
 		if (component != null)
 		{
 			string label = Label(obj);
-			if (obj.name == target || ("/" + obj.path).EndsWith("/" + target) || (label != null && (label == target || label.Split('\n')[0] == target)))
+			if (obj.IsNamed(target) || (label != null && (label == target || label.Split('\n')[0] == target)))
 				return component;
 		}
 		for (int i = 0; i < obj.transform.childCount; i++)

@@ -126,11 +126,17 @@ namespace UnityEngine
 			return null;
 		}
 
+		/// <summary>Whether the name or the path (or the end of the path) is this object's.</summary>
+		internal bool IsNamed(string nameOrPath)
+		{
+			return name == nameOrPath || (nameOrPath.Contains("/") && ("/" + path).EndsWith("/" + nameOrPath));
+		}
+
 		private static GameObject FindBelow(GameObject obj, string name)
 		{
 			if (!obj.active)
 				return null;
-			if (obj.name == name || (name.Contains("/") && ("/" + obj.path).EndsWith("/" + name)))
+			if (obj.IsNamed(name))
 				return obj;
 			foreach (Transform child in obj.transform.children)
 			{
