@@ -42,12 +42,12 @@ public class SongTests
 		using var game = WithSong();
 		game.Do("click ButtonPlay", "wait 0.5");
 		Assert.Equal((1, 1, 0), (Game.Markers("C5"), Game.Markers("D3"), Game.Markers("G3")));
-		float half = Game.Find("Content/C5/SongCircle").transform.GetChild(0).GetChild(0).localScale.x;
+		float half = Marker("C5").GetChild(0).localScale.x;
 		Assert.InRange(half, 0.43f, 0.48f);
 		game.Do("wait 0.6");
 		Assert.Equal(1, Game.Markers("G3"));
 		game.Do("wait 1");
-		Assert.Equal(0.9f, Game.Find("Content/C5/SongCircle").transform.GetChild(0).GetChild(0).localScale.x, 3);
+		Assert.Equal(0.9f, Marker("C5").GetChild(0).localScale.x, 3);
 	}
 
 	[Fact]
@@ -102,8 +102,8 @@ public class SongTests
 	{
 		using var game = WithSong();
 		game.Do("toggle TogglePlayMode4 on", "click ButtonPlay", "wait 1.5");
-		Assert.False(Game.Find("Content/D3/SongCircle").transform.GetChild(0).gameObject.activeSelf);
-		Assert.True(Game.Find("Content/C5/SongCircle").transform.GetChild(0).gameObject.activeSelf);
+		Assert.False(Marker("D3").gameObject.activeSelf);
+		Assert.True(Marker("C5").gameObject.activeSelf);
 		game.Do("wait 1", "tap C5", "wait 1");
 		Assert.Equal((0, 0), (Game.Markers("D3"), Game.Markers("G3")));
 		Assert.DoesNotContain("plays G3", game.Output);
@@ -218,12 +218,13 @@ public class SongTests
 		using var game = WithSong((0, 0, 72, 480), (0, 0, 67, 480), (0, 0, 60, 480));
 		game.Do("click ButtonPlay", "wait 0.1");
 		Color left = new Color(1, 1, 1, 0.55f), right = new Color(0, 1, 0, 0.55f);
-		Assert.Equal(right, Marker("C5"));
-		Assert.Equal(right, Marker("G4"));
-		Assert.Equal(left, Marker("C4"));
+		Assert.Equal(right, Marker("C5").GetComponent<RawImage>().color);
+		Assert.Equal(right, Marker("G4").GetComponent<RawImage>().color);
+		Assert.Equal(left, Marker("C4").GetComponent<RawImage>().color);
 	}
 
-	private static Color Marker(string note) => Game.Find("Content/" + note + "/SongCircle").transform.GetChild(0).GetComponent<RawImage>().color;
+	/// <summary>The first marker on a bar's circle.</summary>
+	private static Transform Marker(string note) => Game.Find("Content/" + note + "/SongCircle").transform.GetChild(0);
 
 	private static bool Active(string path) => Game.Active(path);
 }
