@@ -485,9 +485,8 @@ public class SongNoteBuilder : MonoBehaviour
 		// An empty file returns false with a 0..0 range and builds no chords.
 		if (this.noteList.Count > 0)
 		{
-			// Min and max start from the first note even when that note is outside 48..89. Only
-			// the later notes are range-checked.
-			midiMin = this.noteList[0].NoteNumber;
+			// Min and max start from the first note inside 48..89 (the first note if none is).
+			midiMin = this.noteList.Find(n => n.NoteNumber >= 48 && n.NoteNumber <= 89)?.NoteNumber ?? this.noteList[0].NoteNumber;
 			midiMax = midiMin;
 
 			for (int i = 1; i < this.noteList.Count; i++)
