@@ -19,6 +19,13 @@ public static class Commands
 		int last = target.LastIndexOf(' ');
 		string name = last < 0 ? target : target.Substring(0, last);
 		string value = last < 0 ? "" : target.Substring(last + 1);
+		float number = 0;
+		if (verb is "wait" or "slide" or "scroll"
+			&& !float.TryParse(verb == "wait" ? target : value, NumberStyles.Float, CultureInfo.InvariantCulture, out number))
+		{
+			Console.WriteLine("not a number in: " + line);
+			return 0;
+		}
 		try
 		{
 			switch (verb)
@@ -28,7 +35,7 @@ public static class Commands
 				case "quit":
 					return -1;
 				case "wait":
-					return float.Parse(target, CultureInfo.InvariantCulture);
+					return number;
 				case "click":
 					Find<Button>(target)?.onClick.Invoke();
 					break;
@@ -40,12 +47,12 @@ public static class Commands
 				case "slide":
 					Slider slider = Find<Slider>(name);
 					if (slider != null)
-						slider.value = float.Parse(value, CultureInfo.InvariantCulture);
+						slider.value = number;
 					break;
 				case "scroll":
 					Scrollbar scrollbar = Find<Scrollbar>(name);
 					if (scrollbar != null)
-						scrollbar.value = float.Parse(value, CultureInfo.InvariantCulture);
+						scrollbar.value = number;
 					break;
 				case "tap":
 					Find<MarimbaBar>(target)?.OnPointerEnter(new PointerEventData());
@@ -61,10 +68,6 @@ public static class Commands
 					Console.WriteLine("unknown command: " + line);
 					break;
 			}
-		}
-		catch (FormatException)
-		{
-			Console.WriteLine("not a number in: " + line);
 		}
 		catch (Exception e)
 		{
