@@ -791,11 +791,12 @@ public class SongNoteBuilder : MonoBehaviour
 
 		if (this.songNoteList.Count > 0)
 		{
+			int noteCount = this.songNoteList[0].Count;
 			for (int i = 0; i < this.songNoteList[0].Count; i++)
 			{
-				// Only the current chord can be tapped. A tap on a pitch that is not in it has no
-				// effect on the notes.
-				if (this.songNoteList[0][i].midi == midi)
+				// Only the current chord can be tapped, once its markers have appeared. A tap on a
+				// pitch that is not in it has no effect on the notes.
+				if (this.songNoteList[0][i].midi == midi && this.songNoteList[0][i].objRef != null)
 				{
 					if (SongNoteBuilder.gamePlayMode == GamePlayMode.PLAY_MODE_FULL ||
 						SongNoteBuilder.gamePlayMode == GamePlayMode.PLAY_MODE_REAL_TIME)
@@ -831,7 +832,7 @@ public class SongNoteBuilder : MonoBehaviour
 				case SongNoteBuilder.GamePlayMode.PLAY_MODE_RIGHT_ONLY:
 					{
 						//auto play left hand after tap right hand as per timing
-						if (!this.haveRightHand(this.songNoteList[0]))
+						if (this.songNoteList[0].Count < noteCount && !this.haveRightHand(this.songNoteList[0]))
 						{
 							for (int j = 0; j < this.songNoteList[0].Count; j++)
 							{

@@ -98,6 +98,19 @@ public class SongTests
 	}
 
 	[Fact]
+	public void ATapBeforeAChordAppearsCountsNotAndOnlyARightHandTapPlaysTheLeftHand()
+	{
+		using var game = WithSong();
+		// Chord A is tapped away at once; chord B (G3) appears at 1 s.
+		game.Do("toggle TogglePlayMode1 on", "click ButtonPlay", "tap C5", "tap D3", "tap G3", "wait 1");
+		Assert.Equal(1, Game.Markers("G3"));
+
+		game.Do("click ButtonStop", "click Cancel", "toggle TogglePlayMode2 on", "click ButtonPlay", "tap C5", "tap F6", "wait 1", "tap F6");
+		Assert.Equal(1, Game.Markers("G3"));
+		Assert.False(Game.Source("G3", 2).isPlaying);
+	}
+
+	[Fact]
 	public void RightOnlyModeHidesTheLeftHandAndPassesItSilently()
 	{
 		using var game = WithSong();
