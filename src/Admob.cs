@@ -20,6 +20,8 @@ public static class Admob
     private static InterstitialAd interstitial;
     private static InterstitialAd interstitial1;
     private static InterstitialAd interstitial2;
+    // Whether showBanner was called last, so that a banner that loads or refreshes stays shown.
+    private static bool bannerShown;
 
     // Initialize the Google Mobile Ads SDK.
     private static void Init(String appid)
@@ -35,8 +37,8 @@ public static class Admob
         BannerView bannerView = new BannerView(adUnitId, AdSize.Banner, AdPosition.Top);
         // Register for ad events.
         bannerView.OnAdLoaded += HandleOnAdLoaded;
-        // Every event goes to the shared logging handlers below. Only the loaded handler changes
-        // any state.
+        // Every event goes to the shared logging handlers below. Only the loaded and closed
+        // handlers change any state.
         bannerView.OnAdFailedToLoad += HandleOnAdFailedToLoad;
         bannerView.OnAdOpening += HandleOnAdOpened;
         bannerView.OnAdClosed += HandleOnAdClosed;
@@ -73,13 +75,14 @@ public static class Admob
     #region Banner callback handlers
 
     /// <summary>
-    /// A banner is hidden as soon as it loads, so it appears only when showBanner is called. The
-    /// type check is needed because interstitials also raise this event through the same handler.
+    /// A banner is hidden when it loads unless showBanner was called last, so it appears only
+    /// while showBanner holds. The type check is needed because interstitials also raise this
+    /// event through the same handler.
     /// </summary>
     private static void HandleOnAdLoaded(object sender, EventArgs args)
     {
         MonoBehaviour.print("HandleAdLoaded event received");
-        if (sender is BannerView)
+        if (sender is BannerView && !bannerShown)
         {
             ((BannerView)sender).Hide();
         }
@@ -99,6 +102,23 @@ public static class Admob
     private static void HandleOnAdClosed(object sender, EventArgs args)
     {
         MonoBehaviour.print("HandleAdClosed event received");
+        // A closed interstitial is used up: it is destroyed and replaced by a newly requested one
+        // for the same unit, so a later call has a fresh ad loading.
+        if (sender == interstitial)
+        {
+            interstitial.Destroy();
+            interstitial = RequestInterstitial(adInterstitialId);
+        }
+        else if (sender == interstitial1)
+        {
+            interstitial1.Destroy();
+            interstitial1 = RequestInterstitial(adInterstitial1Id);
+        }
+        else if (sender == interstitial2)
+        {
+            interstitial2.Destroy();
+            interstitial2 = RequestInterstitial(adInterstitial2Id);
+        }
     }
 
     private static void HandleOnAdLeavingApplication(object sender, EventArgs args)
@@ -162,12 +182,14 @@ public static class Admob
     // Show banner ad
     public static void showBanner()
     {
+        bannerShown = true;
         banner.Show();
     }
 
     // Hide banner ad
     public static void hideBanner()
     {
+        bannerShown = false;
         banner.Hide();
     }
 
@@ -182,12 +204,8 @@ public static class Admob
         // at least randomDen always tries.
         if (UnityEngine.Random.Range(0, randomDen) <= randomNum - 1)
         {
+            // The ad is replaced once it is closed (HandleOnAdClosed).
             showInterstitial(interstitial);
-            // Auto destroy
-            interstitial.Destroy();
-            // Each passing draw replaces the ad with a newly requested one for the same unit, so a
-            // later call has a fresh ad loading.
-            interstitial = RequestInterstitial(adInterstitialId);
         }
 
     }
@@ -199,9 +217,6 @@ public static class Admob
         if (UnityEngine.Random.Range(0, randomDen) <= randomNum - 1)
         {
             showInterstitial(interstitial1);
-            // Auto destroy
-            interstitial1.Destroy();
-            interstitial1 = RequestInterstitial(adInterstitial1Id);
         }
     }
 
@@ -212,9 +227,6 @@ public static class Admob
         if (UnityEngine.Random.Range(0, randomDen) <= randomNum - 1)
         {
             showInterstitial(interstitial2);
-            // Auto destroy
-            interstitial2.Destroy();
-            interstitial2 = RequestInterstitial(adInterstitial2Id);
         }
     }
     #endregion
