@@ -174,10 +174,10 @@ public class Main : MonoBehaviour {
 		int songMaxMidiRef ;
 		int songMinMidiRef;
 
-		if(GetComponent<SongNoteBuilder> ().prepairSong (1,out songMaxMidiRef,out songMinMidiRef)){
+		if(GetComponent<SongNoteBuilder> ().prepairSong (1,out songMinMidiRef,out songMaxMidiRef)){
 			// The slider range keeps a transposed song inside MIDI 48..89. A song spanning 60..72
-			// gives -24..17, and 72 - 24 = 48, 60 + 17 = 77... wait, 60 + 29 = 89.
-			sliderTranspose.GetComponent<SliderTranspose>().init(-songMaxMidiRef+48,(int)(89-songMinMidiRef));
+			// gives -12..17: 60 - 12 = 48 and 72 + 17 = 89.
+			sliderTranspose.GetComponent<SliderTranspose>().init(-songMinMidiRef+48,(int)(89-songMaxMidiRef));
 		}
 
 
@@ -275,8 +275,8 @@ public class Main : MonoBehaviour {
 		int songMaxMidiRef ;
 		int songMinMidiRef;
 		
-		if(GetComponent<SongNoteBuilder> ().prepairSong (songStream,out songMaxMidiRef,out songMinMidiRef)){
-			sliderTranspose.GetComponent<SliderTranspose>().init(-songMaxMidiRef+48,(int)(89-songMinMidiRef));
+		if(GetComponent<SongNoteBuilder> ().prepairSong (songStream,out songMinMidiRef,out songMaxMidiRef)){
+			sliderTranspose.GetComponent<SliderTranspose>().init(-songMinMidiRef+48,(int)(89-songMaxMidiRef));
 		}
 		
 		updateViewForGameState ();
@@ -305,8 +305,8 @@ public class Main : MonoBehaviour {
 			int songMaxMidiRef ;
 			int songMinMidiRef;
 	
-			if(GetComponent<SongNoteBuilder> ().prepairSong (value,out songMaxMidiRef,out songMinMidiRef)){
-				sliderTranspose.GetComponent<SliderTranspose>().init(-songMaxMidiRef+48,(int)(89-songMinMidiRef));
+			if(GetComponent<SongNoteBuilder> ().prepairSong (value,out songMinMidiRef,out songMaxMidiRef)){
+				sliderTranspose.GetComponent<SliderTranspose>().init(-songMinMidiRef+48,(int)(89-songMaxMidiRef));
 			}
 		}
 

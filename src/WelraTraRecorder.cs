@@ -26,7 +26,7 @@ public static class WelraTraRecorder {
         return true;
     }
 
-    public static bool startRecord(AudioSource destAudioSource, int recordTimeMaxMs)
+    public static bool startRecord(AudioSource destAudioSource, int recordTimeMaxSec)
     {
         int minFreq = 0;
         int maxFreq = 0;
@@ -34,10 +34,10 @@ public static class WelraTraRecorder {
 
         // Non-looping, so capture stops when the clip is full. It tries 44100 Hz first and falls
         // back to the device's maximum rate.
-        destAudioSource.clip = Microphone.Start(null, false, recordTimeMaxMs, 44100);
+        destAudioSource.clip = Microphone.Start(null, false, recordTimeMaxSec, 44100);
         if (destAudioSource.clip == null)
         {
-            destAudioSource.clip = Microphone.Start(null, false, recordTimeMaxMs, maxFreq);
+            destAudioSource.clip = Microphone.Start(null, false, recordTimeMaxSec, maxFreq);
             if (destAudioSource.clip == null)
             {
                 return false;

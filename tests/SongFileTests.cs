@@ -13,7 +13,7 @@ public class SongFileTests
 		SongNoteBuilder builder = new GameObject("builder").AddComponent<SongNoteBuilder>();
 
 		// The first note (30) lies below the bars and counts no more than the later 40 and 95.
-		// Main passes its "max" first: the first out value is the lowest note, the second the highest.
+		// The first out value is the lowest note, the second the highest.
 		Assert.True(builder.prepairSong(File.OpenRead(dir + "/song.mid"), out int first, out int second));
 		Assert.Equal((50, 86), (first, second));
 		Assert.False(builder.prepairSong(File.OpenRead(dir + "/empty.mid"), out first, out second));
