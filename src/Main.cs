@@ -17,8 +17,8 @@ public class Main : MonoBehaviour {
 	/// </summary>
 	private static readonly int[] MARIMBA_BAR_MIDI = new int[]{48,50,52,53,55,57,59,49,51,54,56,58,60,62,64,65,67,69,71,61,63,66,68,70,72,74,76,77,79,81,83,73,75,78,80,82,84,86,88,89,85,87};
 
-	private static readonly string[] SONG_SPEED_MODIFILE_NAME = new string[]{"x0.5","x0.75","x1","x1.25","x1.5"};
-	private static readonly float[] SONG_SPEED_MODIFILE = new float[]{0.5f,0.75f,1f,1.25f,1.5f};
+	private static readonly string[] SONG_SPEED_MODIFIER_NAME = new string[]{"x0.5","x0.75","x1","x1.25","x1.5"};
+	private static readonly float[] SONG_SPEED_MODIFIER = new float[]{0.5f,0.75f,1f,1.25f,1.5f};
 
 	private int admobCount = 3;
 
@@ -99,7 +99,7 @@ public class Main : MonoBehaviour {
 		}
 
 
-		BanerInState();
+		BannerInState();
 	}
 
 	// Use this for initialization
@@ -174,7 +174,7 @@ public class Main : MonoBehaviour {
 		int songMaxMidiRef ;
 		int songMinMidiRef;
 
-		if(GetComponent<SongNoteBuilder> ().prepairSong (1,out songMinMidiRef,out songMaxMidiRef)){
+		if(GetComponent<SongNoteBuilder> ().prepareSong (1,out songMinMidiRef,out songMaxMidiRef)){
 			// The slider range keeps a transposed song inside MIDI 48..89. A song spanning 60..72
 			// gives -12..17: 60 - 12 = 48 and 72 + 17 = 89.
 			sliderTranspose.GetComponent<SliderTranspose>().init(-songMinMidiRef+48,(int)(89-songMaxMidiRef));
@@ -275,7 +275,7 @@ public class Main : MonoBehaviour {
 		int songMaxMidiRef ;
 		int songMinMidiRef;
 		
-		if(GetComponent<SongNoteBuilder> ().prepairSong (songStream,out songMinMidiRef,out songMaxMidiRef)){
+		if(GetComponent<SongNoteBuilder> ().prepareSong (songStream,out songMinMidiRef,out songMaxMidiRef)){
 			sliderTranspose.GetComponent<SliderTranspose>().init(-songMinMidiRef+48,(int)(89-songMaxMidiRef));
 		}
 		
@@ -305,7 +305,7 @@ public class Main : MonoBehaviour {
 			int songMaxMidiRef ;
 			int songMinMidiRef;
 	
-			if(GetComponent<SongNoteBuilder> ().prepairSong (value,out songMinMidiRef,out songMaxMidiRef)){
+			if(GetComponent<SongNoteBuilder> ().prepareSong (value,out songMinMidiRef,out songMaxMidiRef)){
 				sliderTranspose.GetComponent<SliderTranspose>().init(-songMinMidiRef+48,(int)(89-songMaxMidiRef));
 			}
 		}
@@ -451,9 +451,9 @@ public class Main : MonoBehaviour {
 		// Cycles through the five speed entries, wrapping from x1.5 back to x0.5. Index 2 is x1.
 		// The two arrays must stay the same length.
 		speedIndex = ++speedIndex%5;
-		buttonSpeed.transform.GetChild(0).GetComponent<Text>().text = SONG_SPEED_MODIFILE_NAME[speedIndex];
-		buttonSpeed2.transform.GetChild(0).GetComponent<Text>().text = SONG_SPEED_MODIFILE_NAME[speedIndex];
-		GetComponent<SongNoteBuilder>().setSpeed(SONG_SPEED_MODIFILE[speedIndex]);
+		buttonSpeed.transform.GetChild(0).GetComponent<Text>().text = SONG_SPEED_MODIFIER_NAME[speedIndex];
+		buttonSpeed2.transform.GetChild(0).GetComponent<Text>().text = SONG_SPEED_MODIFIER_NAME[speedIndex];
+		GetComponent<SongNoteBuilder>().setSpeed(SONG_SPEED_MODIFIER[speedIndex]);
 	}
 
 	public void _on_ButtonRecord_pressed(){
@@ -500,7 +500,7 @@ public class Main : MonoBehaviour {
 	}
 
 	public void _on_ButtonRate_pressed(){
-		panelGeneral.GetComponent<WelraTraSimplePanelBehaviour> ().init ("Rating App", "Your 5-stars is our goal", "Cancel", null, "Rate", new PanelRattingBehaviour ());
+		panelGeneral.GetComponent<WelraTraSimplePanelBehaviour> ().init ("Rating App", "Your 5-stars is our goal", "Cancel", null, "Rate", new PanelRatingBehaviour ());
 		panelGeneral.gameObject.SetActive (true);
 	}
 
@@ -512,7 +512,7 @@ public class Main : MonoBehaviour {
 	/// The banner shows only outside play and recording, and only in the two sub-rect view modes.
 	/// It is hidden everywhere else.
 	/// </summary>
-	public void BanerInState(){
+	public void BannerInState(){
 		switch(gameState){
 		case GameState.FREEPLAY:
 		case GameState.TUTORIAL:
@@ -554,7 +554,7 @@ public class Main : MonoBehaviour {
 		}
 	}
 	
-	private class PanelRattingBehaviour : WelraTraSimplePanelBehaviour.ICallback{
+	private class PanelRatingBehaviour : WelraTraSimplePanelBehaviour.ICallback{
 		public void _on_ButtonPanel_pressed(int id){
 			if(id == 1)
 				Application.OpenURL("https://play.google.com/store/apps/details?id=com.cymezo.marimba");

@@ -460,15 +460,15 @@ public class SongNoteBuilder : MonoBehaviour
 		}
 	}
 
-	public bool prepairSong(int songIndex, out int midiMin, out int midiMax)
+	public bool prepareSong(int songIndex, out int midiMin, out int midiMax)
 	{
 		TextAsset txtAsset = Resources.Load<TextAsset>("Song/" + songIndex);
 		// The song resource is read as raw bytes, parsed as a standard MIDI file.
 		Stream stream = new MemoryStream(txtAsset.bytes);
-		return this.prepairSong(stream, out midiMin, out midiMax);
+		return this.prepareSong(stream, out midiMin, out midiMax);
 	}
 
-	public bool prepairSong(Stream songStream, out int midiMin, out int midiMax)
+	public bool prepareSong(Stream songStream, out int midiMin, out int midiMax)
 	{
 		var midiFile = MidiFile.Read(songStream);
 
@@ -1098,7 +1098,7 @@ public class SongNoteBuilder : MonoBehaviour
 					}
 					break;
 			}
-			this.GetComponent<Main>().BanerInState();
+			this.GetComponent<Main>().BannerInState();
 		}
 	}
 
@@ -1147,17 +1147,17 @@ public class SongNoteBuilder : MonoBehaviour
 				// on each bar. This assumes MarimbaBars[i] matches the layout used by appear().
 				for (int i = 0; i < Main.MarimbaBars.Length; i++)
 				{
-					var leftHandNote = Main.MarimbaBars[i].transform.GetChild(1);
-					var leftHandNoteRoll = Main.MarimbaBars[i].transform.GetChild(2);
+					var circleNotes = Main.MarimbaBars[i].transform.GetChild(1);
+					var subrectNotes = Main.MarimbaBars[i].transform.GetChild(2);
 
-					if (leftHandNote.childCount > 0)
+					if (circleNotes.childCount > 0)
 					{
-						leftHandNote.GetChild(0).gameObject.SetActive(true);
+						circleNotes.GetChild(0).gameObject.SetActive(true);
 					}
 
-					for (int j = 0; j < leftHandNoteRoll.childCount; j++)
+					for (int j = 0; j < subrectNotes.childCount; j++)
 					{
-						leftHandNoteRoll.GetChild(j).gameObject.SetActive(true);
+						subrectNotes.GetChild(j).gameObject.SetActive(true);
 					}
 				}
 

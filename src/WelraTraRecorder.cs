@@ -74,15 +74,15 @@ public static class WelraTraRecorder {
         destAudioClip.GetData(waveData, 0);
         // Only the captured part is copied, so the saved WAV leaves out the unused tail of the
         // clip buffer.
-        float[] targerWaveData = new float[samples * destAudioClip.channels];
+        float[] targetWaveData = new float[samples * destAudioClip.channels];
 
-        for (int i = 0; i < targerWaveData.Length; i++)
+        for (int i = 0; i < targetWaveData.Length; i++)
         {
-            targerWaveData[i] = waveData[i];
+            targetWaveData[i] = waveData[i];
         }
 
         AudioClip targetAudioClip = AudioClip.Create(destAudioClip.name, samples, destAudioClip.channels, destAudioClip.frequency, false);
-        targetAudioClip.SetData(targerWaveData, 0);
+        targetAudioClip.SetData(targetWaveData, 0);
 
         WavUtility.FromAudioClip(targetAudioClip, out songMixPath, true, saveDir);
         // Returns only the file name. Callers join it with the directory themselves.

@@ -14,9 +14,9 @@ public class SongFileTests
 
 		// The first note (30) lies below the bars and counts no more than the later 40 and 95.
 		// The first out value is the lowest note, the second the highest.
-		Assert.True(builder.prepairSong(File.OpenRead(dir + "/song.mid"), out int first, out int second));
+		Assert.True(builder.prepareSong(File.OpenRead(dir + "/song.mid"), out int first, out int second));
 		Assert.Equal((50, 86), (first, second));
-		Assert.False(builder.prepairSong(File.OpenRead(dir + "/empty.mid"), out first, out second));
+		Assert.False(builder.prepareSong(File.OpenRead(dir + "/empty.mid"), out first, out second));
 		Assert.Equal((0, 0), (first, second));
 	}
 }
