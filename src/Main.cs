@@ -155,12 +155,12 @@ public class Main : MonoBehaviour {
 			// Bars are stored by pitch, not by child order: slot = MIDI - 48, so MIDI 48 goes to
 			// slot 0 and MIDI 89 to slot 41. Child i + MARIMBA_BASE_CHILD holds the bar for
 			// MARIMBA_BAR_MIDI[i], and mini bar i sits in the same order.
-			MarimbaBars [MARIMBA_BAR_MIDI[i]-48] = marimbaScrollViewContent.transform.GetChild(i+MARIMBA_BASE_CHILD).GetComponent<MarimbaBar>();
-			MarimbaBars [MARIMBA_BAR_MIDI[i]-48].Midi = MARIMBA_BAR_MIDI[i];
-			MarimbaBars [MARIMBA_BAR_MIDI[i]-48].init ();
-			MiniMarimbaBars [MARIMBA_BAR_MIDI[i]-48] = positionScrollBar.transform.GetChild(0).GetChild(i).GetComponent<MiniMarimbaBar>();
-			MiniMarimbaBars [MARIMBA_BAR_MIDI[i]-48].Midi = MARIMBA_BAR_MIDI[i];
-			MiniMarimbaBars [MARIMBA_BAR_MIDI[i]-48].init ();
+			MarimbaBars [MARIMBA_BAR_MIDI[i]-MarimbaBar.MIDI_C3] = marimbaScrollViewContent.transform.GetChild(i+MARIMBA_BASE_CHILD).GetComponent<MarimbaBar>();
+			MarimbaBars [MARIMBA_BAR_MIDI[i]-MarimbaBar.MIDI_C3].Midi = MARIMBA_BAR_MIDI[i];
+			MarimbaBars [MARIMBA_BAR_MIDI[i]-MarimbaBar.MIDI_C3].init ();
+			MiniMarimbaBars [MARIMBA_BAR_MIDI[i]-MarimbaBar.MIDI_C3] = positionScrollBar.transform.GetChild(0).GetChild(i).GetComponent<MiniMarimbaBar>();
+			MiniMarimbaBars [MARIMBA_BAR_MIDI[i]-MarimbaBar.MIDI_C3].Midi = MARIMBA_BAR_MIDI[i];
+			MiniMarimbaBars [MARIMBA_BAR_MIDI[i]-MarimbaBar.MIDI_C3].init ();
 		}
 
 		worldCanvas.GetComponent<RectTransform>().sizeDelta = new Vector2(ScreenWidth , ScreenHeight+200);
@@ -177,7 +177,7 @@ public class Main : MonoBehaviour {
 		if(GetComponent<SongNoteBuilder> ().prepareSong (1,out songMinMidiRef,out songMaxMidiRef)){
 			// The slider range keeps a transposed song inside MIDI 48..89. A song spanning 60..72
 			// gives -12..17: 60 - 12 = 48 and 72 + 17 = 89.
-			sliderTranspose.GetComponent<SliderTranspose>().init(-songMinMidiRef+48,(int)(89-songMaxMidiRef));
+			sliderTranspose.GetComponent<SliderTranspose>().init(-songMinMidiRef+MarimbaBar.MIDI_C3,(int)(MarimbaBar.MIDI_F6-songMaxMidiRef));
 		}
 
 
@@ -201,7 +201,7 @@ public class Main : MonoBehaviour {
 		// The bar angle is taken from the highest bar, slot 89 - 48 = 41. The body is rotated to
 		// line up with the ray from the origin to that bar. The x position must not be zero. The
 		// division by 3.14159 turns radians into degrees.
-		float a = Mathf.Atan(MarimbaBars[89-48].GetComponent<RectTransform>().anchoredPosition.y/(MarimbaBars[89-48].GetComponent<RectTransform>().anchoredPosition.x))*180/3.14159f;
+		float a = Mathf.Atan(MarimbaBars[MarimbaBar.MIDI_F6-MarimbaBar.MIDI_C3].GetComponent<RectTransform>().anchoredPosition.y/(MarimbaBars[MarimbaBar.MIDI_F6-MarimbaBar.MIDI_C3].GetComponent<RectTransform>().anchoredPosition.x))*180/3.14159f;
 		marimbaBody3.transform.eulerAngles = new Vector3(0, 0, 90+a);
 		
 		// The handle size is the fraction of the content that is visible, capped at 1 once the
@@ -222,7 +222,7 @@ public class Main : MonoBehaviour {
 	public void _on_ButtonZoomIn_pressed(){
 		// Bar width stays within 100..300 in steps of 20. The content grows by 500 with each step,
 		// that is 25 white bars × 20, to match TOTAL_WHITE_MARIMBA_BAR.
-		if((MarimbaBar.BarWidth+20)<=300){
+		if((MarimbaBar.BarWidth+20)<=MarimbaBar.BAR_MAX_WIDTH){
 			MarimbaBar.BarWidth+=20;
 			marimbaScrollViewContent.GetComponent<RectTransform>().sizeDelta = marimbaScrollViewContent.GetComponent<RectTransform>().sizeDelta + new Vector2(500 , 0);
 			updateView();
@@ -230,7 +230,7 @@ public class Main : MonoBehaviour {
 	}
 	
 	public void _on_ButtonZoomOut_pressed(){
-		if((MarimbaBar.BarWidth-20)>=100){
+		if((MarimbaBar.BarWidth-20)>=MarimbaBar.BAR_MIN_WIDTH){
 			MarimbaBar.BarWidth-=20;
 			marimbaScrollViewContent.GetComponent<RectTransform>().sizeDelta = marimbaScrollViewContent.GetComponent<RectTransform>().sizeDelta - new Vector2(500 , 0);
 			updateView();
@@ -240,7 +240,7 @@ public class Main : MonoBehaviour {
 	public void _on_ButtonIncDistance_pressed(){
 		// Bar gap stays within 10..30 in steps of 5, and the content width changes by 25 × 5 =
 		// 125.
-		if((MarimbaBar.BarDistance+5)<=30){
+		if((MarimbaBar.BarDistance+5)<=MarimbaBar.BAR_MAX_DISTANCE){
 			MarimbaBar.BarDistance+=5;
 			marimbaScrollViewContent.GetComponent<RectTransform>().sizeDelta = marimbaScrollViewContent.GetComponent<RectTransform>().sizeDelta + new Vector2(125 , 0);
 			updateView();
@@ -248,7 +248,7 @@ public class Main : MonoBehaviour {
 	}
 
 	public void _on_ButtonDecDistance_pressed(){
-		if((MarimbaBar.BarDistance-5)>=10){
+		if((MarimbaBar.BarDistance-5)>=MarimbaBar.BAR_MIN_DISTANCE){
 			MarimbaBar.BarDistance-=5;
 			marimbaScrollViewContent.GetComponent<RectTransform>().sizeDelta = marimbaScrollViewContent.GetComponent<RectTransform>().sizeDelta - new Vector2(125 , 0);
 			updateView();
@@ -276,7 +276,7 @@ public class Main : MonoBehaviour {
 		int songMinMidiRef;
 		
 		if(GetComponent<SongNoteBuilder> ().prepareSong (songStream,out songMinMidiRef,out songMaxMidiRef)){
-			sliderTranspose.GetComponent<SliderTranspose>().init(-songMinMidiRef+48,(int)(89-songMaxMidiRef));
+			sliderTranspose.GetComponent<SliderTranspose>().init(-songMinMidiRef+MarimbaBar.MIDI_C3,(int)(MarimbaBar.MIDI_F6-songMaxMidiRef));
 		}
 		
 		updateViewForGameState ();
@@ -306,7 +306,7 @@ public class Main : MonoBehaviour {
 			int songMinMidiRef;
 	
 			if(GetComponent<SongNoteBuilder> ().prepareSong (value,out songMinMidiRef,out songMaxMidiRef)){
-				sliderTranspose.GetComponent<SliderTranspose>().init(-songMinMidiRef+48,(int)(89-songMaxMidiRef));
+				sliderTranspose.GetComponent<SliderTranspose>().init(-songMinMidiRef+MarimbaBar.MIDI_C3,(int)(MarimbaBar.MIDI_F6-songMaxMidiRef));
 			}
 		}
 

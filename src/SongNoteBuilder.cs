@@ -85,13 +85,13 @@ public class SongNoteBuilder : MonoBehaviour
 			// The bar for this pitch comes from MIDI_POS, because the child order of the bar
 			// layout does not follow pitch order. Child 1 holds circle markers and child 2 holds
 			// subrect markers.
-			var parent = Parent.GetChild(MIDI_POS[this.midi - 48]).GetChild(1);
+			var parent = Parent.GetChild(MIDI_POS[this.midi - MarimbaBar.MIDI_C3]).GetChild(1);
 
 			this.objRef = Instantiate<RawImage>(NotePrefab1);
 			this.objRef.transform.SetParent(parent);
 			this.objRef.GetComponent<RectTransform>().anchoredPosition = new Vector2(0, 200.0f);
 
-			var subrectParent = Parent.GetChild(MIDI_POS[this.midi - 48]).GetChild(2);
+			var subrectParent = Parent.GetChild(MIDI_POS[this.midi - MarimbaBar.MIDI_C3]).GetChild(2);
 
 			this.subrectObjRef = Instantiate<RawImage>(NotePrefab2);
 			this.subrectObjRef.transform.SetParent(subrectParent);
@@ -121,7 +121,7 @@ public class SongNoteBuilder : MonoBehaviour
 			{
 				// Pitch classes 1, 3, 6, 8 and 10 above note 48 are the raised keys; right-hand
 				// notes there are pink. Other right-hand notes keep the prefab's colours.
-				switch ((midi - 48) % 12)
+				switch ((midi - MarimbaBar.MIDI_C3) % 12)
 				{
 					case 1:
 					case 3:
@@ -345,22 +345,22 @@ public class SongNoteBuilder : MonoBehaviour
 												{
 													if (this.songNoteList[i][j].isRightHand)
 													{
-														Main.MarimbaBars[this.songNoteList[i][j].midi - 48].playRoll();
+														Main.MarimbaBars[this.songNoteList[i][j].midi - MarimbaBar.MIDI_C3].playRoll();
 													}
 													else
 													{
-														Main.MarimbaBars[this.songNoteList[i][j].midi - 48].playRollLeftHand();
+														Main.MarimbaBars[this.songNoteList[i][j].midi - MarimbaBar.MIDI_C3].playRollLeftHand();
 													}
 												}
 												else
 												{
 													if (this.songNoteList[i][j].isRightHand)
 													{
-														Main.MarimbaBars[this.songNoteList[i][j].midi - 48].playYarn();
+														Main.MarimbaBars[this.songNoteList[i][j].midi - MarimbaBar.MIDI_C3].playYarn();
 													}
 													else
 													{
-														Main.MarimbaBars[this.songNoteList[i][j].midi - 48].playYarnLeftHand();
+														Main.MarimbaBars[this.songNoteList[i][j].midi - MarimbaBar.MIDI_C3].playYarnLeftHand();
 													}
 												}
 											}
@@ -430,16 +430,16 @@ public class SongNoteBuilder : MonoBehaviour
 											{
 												if (this.songNoteList[i][j].isRoll)
 												{
-													Main.MarimbaBars[this.songNoteList[i][j].midi - 48].playRollLeftHand();
+													Main.MarimbaBars[this.songNoteList[i][j].midi - MarimbaBar.MIDI_C3].playRollLeftHand();
 												}
 												else
 												{
-													Main.MarimbaBars[this.songNoteList[i][j].midi - 48].playYarnLeftHand();
+													Main.MarimbaBars[this.songNoteList[i][j].midi - MarimbaBar.MIDI_C3].playYarnLeftHand();
 												}
 											}
 											else if (SongNoteBuilder.gamePlayMode == SongNoteBuilder.GamePlayMode.PLAY_MODE_RIGHT_AND_AUTO_LEFT_PIANO)
 											{
-												Main.MarimbaBars[this.songNoteList[i][j].midi - 48].playPiano();
+												Main.MarimbaBars[this.songNoteList[i][j].midi - MarimbaBar.MIDI_C3].playPiano();
 											}
 
 											this.songNoteList[i][j].disappear();
@@ -486,14 +486,14 @@ public class SongNoteBuilder : MonoBehaviour
 		if (this.noteList.Count > 0)
 		{
 			// Min and max start from the first note inside 48..89 (the first note if none is).
-			midiMin = this.noteList.Find(n => n.NoteNumber >= 48 && n.NoteNumber <= 89)?.NoteNumber ?? this.noteList[0].NoteNumber;
+			midiMin = this.noteList.Find(n => n.NoteNumber >= MarimbaBar.MIDI_C3 && n.NoteNumber <= MarimbaBar.MIDI_F6)?.NoteNumber ?? this.noteList[0].NoteNumber;
 			midiMax = midiMin;
 
 			for (int i = 1; i < this.noteList.Count; i++)
 			{
 				int midi = this.noteList[i].NoteNumber;
 
-				if (midi >= 48 && midi <= 89)
+				if (midi >= MarimbaBar.MIDI_C3 && midi <= MarimbaBar.MIDI_F6)
 				{
 					if (midi > midiMax)
 					{
@@ -533,7 +533,7 @@ public class SongNoteBuilder : MonoBehaviour
 		{
 			// Only notes 48..89 are used; this range matches the bar arrays, which are indexed by
 			// midi - 48.
-			if (noteList[i].NoteNumber >= 48 && noteList[i].NoteNumber <= 89)
+			if (noteList[i].NoteNumber >= MarimbaBar.MIDI_C3 && noteList[i].NoteNumber <= MarimbaBar.MIDI_F6)
 			{
 				// Notes that share a start tick form one chord. A later tick opens a new chord, so
 				// the file's notes are expected in time order.
@@ -706,14 +706,14 @@ public class SongNoteBuilder : MonoBehaviour
 						if (note.objRef != null)
 						{
 							//change in the circle object
-							note.objRef.transform.SetParent(SongNoteType.Parent.GetChild(MIDI_POS[note.midi - 48]).GetChild(1), false);
+							note.objRef.transform.SetParent(SongNoteType.Parent.GetChild(MIDI_POS[note.midi - MarimbaBar.MIDI_C3]).GetChild(1), false);
 
 							//change in the subrect object
-							note.subrectObjRef.transform.SetParent(SongNoteType.Parent.GetChild(MIDI_POS[note.midi - 48]).GetChild(2), false);
+							note.subrectObjRef.transform.SetParent(SongNoteType.Parent.GetChild(MIDI_POS[note.midi - MarimbaBar.MIDI_C3]).GetChild(2), false);
 
 							if (note.isRightHand)
 							{
-								switch ((note.midi - 48) % 12)
+								switch ((note.midi - MarimbaBar.MIDI_C3) % 12)
 								{
 									case 1:
 									case 3:
@@ -840,16 +840,16 @@ public class SongNoteBuilder : MonoBehaviour
 								{
 									if (this.songNoteList[0][j].isRoll)
 									{
-										Main.MarimbaBars[this.songNoteList[0][j].midi - 48].playRollLeftHand();
+										Main.MarimbaBars[this.songNoteList[0][j].midi - MarimbaBar.MIDI_C3].playRollLeftHand();
 									}
 									else
 									{
-										Main.MarimbaBars[this.songNoteList[0][j].midi - 48].playYarnLeftHand();
+										Main.MarimbaBars[this.songNoteList[0][j].midi - MarimbaBar.MIDI_C3].playYarnLeftHand();
 									}
 								}
 								else if (SongNoteBuilder.gamePlayMode == SongNoteBuilder.GamePlayMode.PLAY_MODE_RIGHT_AND_AUTO_LEFT_PIANO)
 								{
-									Main.MarimbaBars[this.songNoteList[0][j].midi - 48].playPiano();
+									Main.MarimbaBars[this.songNoteList[0][j].midi - MarimbaBar.MIDI_C3].playPiano();
 								}
 
 								this.songNoteList[0][j].disappear();
@@ -919,7 +919,7 @@ public class SongNoteBuilder : MonoBehaviour
 
 	private bool isMidiInScrollBar(int midi)
 	{
-		float barPosX = Main.MiniMarimbaBars[midi - 48].GetComponent<RectTransform>().anchoredPosition.x;
+		float barPosX = Main.MiniMarimbaBars[midi - MarimbaBar.MIDI_C3].GetComponent<RectTransform>().anchoredPosition.x;
 		float scrollWidth = this.uiCanvas.transform.GetChild(0).GetComponent<RectTransform>().sizeDelta.x;
 		float scrollBarSize = this.uiCanvas.transform.GetChild(0).GetComponent<Scrollbar>().size * scrollWidth;
 		float scrollBarPos = this.uiCanvas.transform.GetChild(0).GetComponent<Scrollbar>().value * (scrollWidth - scrollBarSize);
@@ -941,7 +941,7 @@ public class SongNoteBuilder : MonoBehaviour
 		// The window is scrolled so the bar plus one more bar width ends at the window's right
 		// edge. The value is clamped at 0 and normalised by the scrollable span, which is skipped
 		// when it is zero.
-		float scrollBarPos = Mathf.Max(Main.MiniMarimbaBars[midi - 48].GetComponent<RectTransform>().anchoredPosition.x + 2 * MiniMarimbaBar.BarWidth - scrollBarSize, 0.0f);
+		float scrollBarPos = Mathf.Max(Main.MiniMarimbaBars[midi - MarimbaBar.MIDI_C3].GetComponent<RectTransform>().anchoredPosition.x + 2 * MiniMarimbaBar.BarWidth - scrollBarSize, 0.0f);
 
 		if (scrollWidth - scrollBarSize > 0)
 		{
@@ -1221,71 +1221,71 @@ public class SongNoteBuilder : MonoBehaviour
 		{
 			// The colour scheme matches appear(): pink for raised keys, green for other right-hand
 			// keys, white for the left hand.
-			switch ((note.midi - 48) % 12)
+			switch ((note.midi - MarimbaBar.MIDI_C3) % 12)
 			{
 				case 1:
 				case 3:
 				case 6:
 				case 8:
 				case 10:
-					Main.MarimbaBars[note.midi - 48].enableSongRect(COLOR_PINK);
+					Main.MarimbaBars[note.midi - MarimbaBar.MIDI_C3].enableSongRect(COLOR_PINK);
 					break;
 
 				default:
-					Main.MarimbaBars[note.midi - 48].enableSongRect(Color.green);
+					Main.MarimbaBars[note.midi - MarimbaBar.MIDI_C3].enableSongRect(Color.green);
 					break;
 			}
 		}
 		else
 		{
-			Main.MarimbaBars[note.midi - 48].enableSongRect(Color.white);
+			Main.MarimbaBars[note.midi - MarimbaBar.MIDI_C3].enableSongRect(Color.white);
 		}
 
 		if (note.isRoll)
 		{
 			if (note.isRightHand)
 			{
-				Main.MarimbaBars[note.midi - 48].enableSongRoll(Color.white);
+				Main.MarimbaBars[note.midi - MarimbaBar.MIDI_C3].enableSongRoll(Color.white);
 			}
 			else
 			{
-				Main.MarimbaBars[note.midi - 48].enableSongRoll(Color.black);
+				Main.MarimbaBars[note.midi - MarimbaBar.MIDI_C3].enableSongRoll(Color.black);
 			}
 		}
 		else
 		{
-			Main.MarimbaBars[note.midi - 48].disableSongRoll();
+			Main.MarimbaBars[note.midi - MarimbaBar.MIDI_C3].disableSongRoll();
 		}
 	}
 
 	private void disableSongRect(SongNoteType note)
 	{
-		Main.MarimbaBars[note.midi - 48].disableSongRect();
-		Main.MarimbaBars[note.midi - 48].disableSongRoll();
+		Main.MarimbaBars[note.midi - MarimbaBar.MIDI_C3].disableSongRect();
+		Main.MarimbaBars[note.midi - MarimbaBar.MIDI_C3].disableSongRoll();
 	}
 
 	private void enableMiniSongRect(SongNoteType note)
 	{
 		if (note.isRightHand)
 		{
-			switch ((note.midi - 48) % 12)
+			switch ((note.midi - MarimbaBar.MIDI_C3) % 12)
 			{
 				case 1:
 				case 3:
 				case 6:
 				case 8:
 				case 10:
-					Main.MiniMarimbaBars[note.midi - 48].enableSongRect(COLOR_PINK);
+					Main.MiniMarimbaBars[note.midi - MarimbaBar.MIDI_C3].enableSongRect(COLOR_PINK);
 					break;
 
 				default:
-					Main.MiniMarimbaBars[note.midi - 48].enableSongRect(Color.green);
+					Main.MiniMarimbaBars[note.midi - MarimbaBar.MIDI_C3].enableSongRect(Color.green);
 					break;
 			}
 		}
 		else
 		{
-			Main.MiniMarimbaBars[note.midi - 48].enableSongRect(Color.white);
+			Main.MiniMarimbaBars[note.midi - MarimbaBar.MIDI_C3].enableSongRect(Color.white);
 		}
 	}
 }
