@@ -111,9 +111,9 @@ public class Main : MonoBehaviour {
 		ScreenWidth = ScreenHeight * GetComponent<Camera>().aspect ;
 
 		
-		uiCanvas = GameObject.Find("UICanvas").gameObject;
-		marimbaCanvas = GameObject.Find ("MarimbaCanvas").gameObject;
-		worldCanvas = GameObject.Find ("WorldCanvas").gameObject;
+		uiCanvas = GameObject.Find("UICanvas");
+		marimbaCanvas = GameObject.Find ("MarimbaCanvas");
+		worldCanvas = GameObject.Find ("WorldCanvas");
 		// The UI is found by sibling index, so reordering the children of UICanvas breaks these
 		// lookups.
 		positionScrollBar = uiCanvas.transform.GetChild(0).gameObject;
@@ -177,7 +177,7 @@ public class Main : MonoBehaviour {
 		if(GetComponent<SongNoteBuilder> ().prepareSong (1,out songMinMidiRef,out songMaxMidiRef)){
 			// The slider range keeps a transposed song inside MIDI 48..89. A song spanning 60..72
 			// gives -12..17: 60 - 12 = 48 and 72 + 17 = 89.
-			sliderTranspose.GetComponent<SliderTranspose>().init(-songMinMidiRef+MarimbaBar.MIDI_C3,(int)(MarimbaBar.MIDI_F6-songMaxMidiRef));
+			sliderTranspose.GetComponent<SliderTranspose>().init(-songMinMidiRef+MarimbaBar.MIDI_C3,MarimbaBar.MIDI_F6-songMaxMidiRef);
 		}
 
 
@@ -276,7 +276,7 @@ public class Main : MonoBehaviour {
 		int songMinMidiRef;
 		
 		if(GetComponent<SongNoteBuilder> ().prepareSong (songStream,out songMinMidiRef,out songMaxMidiRef)){
-			sliderTranspose.GetComponent<SliderTranspose>().init(-songMinMidiRef+MarimbaBar.MIDI_C3,(int)(MarimbaBar.MIDI_F6-songMaxMidiRef));
+			sliderTranspose.GetComponent<SliderTranspose>().init(-songMinMidiRef+MarimbaBar.MIDI_C3,MarimbaBar.MIDI_F6-songMaxMidiRef);
 		}
 		
 		updateViewForGameState ();
@@ -306,7 +306,7 @@ public class Main : MonoBehaviour {
 			int songMinMidiRef;
 	
 			if(GetComponent<SongNoteBuilder> ().prepareSong (value,out songMinMidiRef,out songMaxMidiRef)){
-				sliderTranspose.GetComponent<SliderTranspose>().init(-songMinMidiRef+MarimbaBar.MIDI_C3,(int)(MarimbaBar.MIDI_F6-songMaxMidiRef));
+				sliderTranspose.GetComponent<SliderTranspose>().init(-songMinMidiRef+MarimbaBar.MIDI_C3,MarimbaBar.MIDI_F6-songMaxMidiRef);
 			}
 		}
 
@@ -338,7 +338,7 @@ public class Main : MonoBehaviour {
 			microphonePosition = WelraTraRecorder.stopRecord();
 
 			panelGeneral.GetComponent<WelraTraSimplePanelBehaviour> ().init ("Save Record", "Do you want save record?", "Cancel", null, "Save", new PanelSaveRecordBehaviour ());
-			panelGeneral.gameObject.SetActive (true);
+			panelGeneral.SetActive (true);
 			buttonStop.SetActive (false);
 
 			if (gameState == GameState.FREEPLAY_RECORD) {
@@ -459,7 +459,7 @@ public class Main : MonoBehaviour {
 	public void _on_ButtonRecord_pressed(){
 		if (WelraTraRecorder.checkRecordPermission ()) {
 
-			panelGeneral.gameObject.SetActive (false);
+			panelGeneral.SetActive (false);
 
 			// The state changes only when recording starts. Starting from TUTORIAL also starts the
 			// song, so recording and playback begin together.
@@ -484,7 +484,7 @@ public class Main : MonoBehaviour {
 			}
 		} else {
 			panelGeneral.GetComponent<WelraTraSimplePanelBehaviour>().init("Accept Microphone for recording" , "Accept when System Popup appears \n or Go to Settings/Apps/Malimba Real/Permissions" , "Cancel" , null , null ,new PanelPermissionBehaviour());
-			panelGeneral.gameObject.SetActive(true);
+			panelGeneral.SetActive(true);
 		}
 	
 	}
@@ -501,7 +501,7 @@ public class Main : MonoBehaviour {
 
 	public void _on_ButtonRate_pressed(){
 		panelGeneral.GetComponent<WelraTraSimplePanelBehaviour> ().init ("Rating App", "Your 5-stars is our goal", "Cancel", null, "Rate", new PanelRatingBehaviour ());
-		panelGeneral.gameObject.SetActive (true);
+		panelGeneral.SetActive (true);
 	}
 
 	public void _on_ButtonDontShowTrain_pressed(){
@@ -537,7 +537,7 @@ public class Main : MonoBehaviour {
 	private class PanelPermissionBehaviour : WelraTraSimplePanelBehaviour.ICallback{
 		public void _on_ButtonPanel_pressed(int id){
 			if(id == -1)
-				panelGeneral.gameObject.SetActive(false);
+				panelGeneral.SetActive(false);
 		}
 	}
 
@@ -550,7 +550,7 @@ public class Main : MonoBehaviour {
 				toggleMenu.GetComponent<Toggle> ().isOn = true;
 			}
 			
-			panelGeneral.gameObject.SetActive (false);
+			panelGeneral.SetActive (false);
 		}
 	}
 	
@@ -558,7 +558,7 @@ public class Main : MonoBehaviour {
 		public void _on_ButtonPanel_pressed(int id){
 			if(id == 1)
 				Application.OpenURL("https://play.google.com/store/apps/details?id=com.cymezo.marimba");
-			panelGeneral.gameObject.SetActive (false);
+			panelGeneral.SetActive (false);
 		}
 	}
 

@@ -105,11 +105,11 @@ public class SongNoteBuilder : MonoBehaviour
 
 			if (!this.isRightHand)
 			{
-				this.objRef.GetComponent<RawImage>().color = COLOR_WHITE_WITH_ALPHA_140;
+				this.objRef.color = COLOR_WHITE_WITH_ALPHA_140;
 				this.objRef.transform.GetChild(0).GetComponent<RawImage>().color = COLOR_WHITE_WITH_ALPHA_140;
 				this.objRef.transform.GetChild(1).GetComponent<RawImage>().color = Color.white;
 				this.objRef.transform.GetChild(2).GetComponent<RawImage>().color = COLOR_WHITE_WITH_ALPHA_140;
-				this.subrectObjRef.GetComponent<RawImage>().color = Color.white;
+				this.subrectObjRef.color = Color.white;
 				this.subrectObjRef.transform.GetChild(0).GetComponent<RawImage>().color = Color.white;
 
 				if (SongNoteBuilder.gamePlayMode == GamePlayMode.PLAY_MODE_RIGHT_ONLY)
@@ -128,11 +128,11 @@ public class SongNoteBuilder : MonoBehaviour
 					case 6:
 					case 8:
 					case 10:
-						this.objRef.GetComponent<RawImage>().color = COLOR_PINK_WITH_ALPHA_140;
+						this.objRef.color = COLOR_PINK_WITH_ALPHA_140;
 						this.objRef.transform.GetChild(0).GetComponent<RawImage>().color = COLOR_PINK_WITH_ALPHA_140;
 						this.objRef.transform.GetChild(1).GetComponent<RawImage>().color = COLOR_PINK;
 						this.objRef.transform.GetChild(2).GetComponent<RawImage>().color = COLOR_PINK_WITH_ALPHA_140;
-						this.subrectObjRef.GetComponent<RawImage>().color = COLOR_PINK;
+						this.subrectObjRef.color = COLOR_PINK;
 						this.subrectObjRef.transform.GetChild(0).GetComponent<RawImage>().color = COLOR_PINK;
 						break;
 				}
@@ -174,7 +174,7 @@ public class SongNoteBuilder : MonoBehaviour
 			{
 				var effect = Instantiate(EffectPrefab, this.subrectObjRef.transform.position + new Vector3(0, 0, -2.0f), new Quaternion());
 				var main = effect.main;
-				main.startColor = this.subrectObjRef.GetComponent<RawImage>().color;
+				main.startColor = this.subrectObjRef.color;
 			}
 			GameObject.Destroy(this.subrectObjRef.gameObject);
 		}
@@ -229,8 +229,8 @@ public class SongNoteBuilder : MonoBehaviour
 	// Start is called before the first frame update
 	void Start()
 	{
-		this.marimbaCanvas = GameObject.Find("MarimbaCanvas").gameObject;
-		this.uiCanvas = GameObject.Find("UICanvas").gameObject;
+		this.marimbaCanvas = GameObject.Find("MarimbaCanvas");
+		this.uiCanvas = GameObject.Find("UICanvas");
 		this.panelMenu = this.uiCanvas.transform.GetChild(17).gameObject;
 		this.panelPlayMode = this.uiCanvas.transform.GetChild(18).gameObject;
 		this.panelGeneral = this.uiCanvas.transform.GetChild(19).gameObject;
@@ -569,11 +569,11 @@ public class SongNoteBuilder : MonoBehaviour
 				{
 					list.Add(
 						new SongNoteType(
-							(byte)noteList[i].NoteNumber + this.transpose,
+							noteList[i].NoteNumber + this.transpose,
 							noteList[i].Channel == 0,
 							noteList[i].Length >= ppq * 1.75,
 							0,
-							(lastNoteRealTimeMicroseconds * 1.0f) / 1000000.0f
+							lastNoteRealTimeMicroseconds / 1000000.0f
 						)
 					);
 				}
@@ -720,7 +720,7 @@ public class SongNoteBuilder : MonoBehaviour
 									case 6:
 									case 8:
 									case 10:
-										note.objRef.GetComponent<RawImage>().color = COLOR_PINK_WITH_ALPHA_140;
+										note.objRef.color = COLOR_PINK_WITH_ALPHA_140;
 										if (note.objRef.transform.GetChild(0).GetComponent<RawImage>().color.a == 1.0f)
 										{
 											note.objRef.transform.GetChild(0).GetComponent<RawImage>().color = COLOR_PINK;
@@ -732,12 +732,12 @@ public class SongNoteBuilder : MonoBehaviour
 											note.objRef.transform.GetChild(2).GetComponent<RawImage>().color = COLOR_PINK_WITH_ALPHA_140;
 										}
 										note.objRef.transform.GetChild(1).GetComponent<RawImage>().color = COLOR_PINK;
-										note.subrectObjRef.GetComponent<RawImage>().color = COLOR_PINK;
+										note.subrectObjRef.color = COLOR_PINK;
 										note.subrectObjRef.transform.GetChild(0).GetComponent<RawImage>().color = COLOR_PINK;
 										break;
 
 									default:
-										note.objRef.GetComponent<RawImage>().color = COLOR_GREEN_WITH_ALPHA_140;
+										note.objRef.color = COLOR_GREEN_WITH_ALPHA_140;
 										if (note.objRef.transform.GetChild(0).GetComponent<RawImage>().color.a == 1.0f)
 										{
 											note.objRef.transform.GetChild(0).GetComponent<RawImage>().color = Color.green;
@@ -749,7 +749,7 @@ public class SongNoteBuilder : MonoBehaviour
 											note.objRef.transform.GetChild(2).GetComponent<RawImage>().color = COLOR_GREEN_WITH_ALPHA_140;
 										}
 										note.objRef.transform.GetChild(1).GetComponent<RawImage>().color = Color.green;
-										note.subrectObjRef.GetComponent<RawImage>().color = Color.green;
+										note.subrectObjRef.color = Color.green;
 										note.subrectObjRef.transform.GetChild(0).GetComponent<RawImage>().color = Color.green;
 										break;
 								}
